@@ -1,6 +1,6 @@
 namespace IxnoLio.GovCracker.Licensing
 {
-    using IxnoLio.GovCracker.Licensing.Utils;
+    using garlenex.Ini.Utils;
 
     using garlenex.Ini.Models;
 
@@ -155,7 +155,7 @@ namespace IxnoLio.GovCracker.Licensing
             try
             {
                 var encryptedText = await FileUtils.ReadAllTextAsync(this.FilePath).ConfigureAwait(false);
-                licenseFile = Ini.FromString(Decrypt(encryptedText));
+                licenseFile = Ini.FromString<Ini>(Decrypt(encryptedText));
             }
             catch (Exception)
             {

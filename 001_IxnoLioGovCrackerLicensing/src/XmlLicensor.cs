@@ -1,6 +1,6 @@
 namespace IxnoLio.GovCracker.Licensing
 {
-    using IxnoLio.GovCracker.Licensing.Utils;
+    using garlenex.Ini.Utils;
 
     using System;
     using System.IO;

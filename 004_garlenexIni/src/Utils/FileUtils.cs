@@ -1,4 +1,4 @@
-namespace IxnoLio.GovCracker.Licensing.Utils
+namespace garlenex.Ini.Utils
 {
     using System;
     using System.Collections.Generic;
@@ -6,7 +6,7 @@ namespace IxnoLio.GovCracker.Licensing.Utils
     using System.Text;
     using System.Threading.Tasks;
 
-    internal static class FileUtils
+    public static class FileUtils
     {
         public static async Task WriteAllTextAsync(string filePath, string text, Encoding encoding = null)
         {
