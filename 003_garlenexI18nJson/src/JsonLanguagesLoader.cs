@@ -19,7 +19,7 @@ namespace garlenex.I18n.Json
         {
             // Relative to the process working directory, so the resolved folder depends on where
             // the app is started.
-            Directory = new DirectoryInfo(".\\i18n\\json");
+            Directory = new DirectoryInfo(Path.Combine(".", "i18n", "json"));
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace garlenex.I18n.Json
 
         public JsonTranslationTableLoader()
         {
-            Directory = new DirectoryInfo(".\\i18n\\json");
+            Directory = new DirectoryInfo(Path.Combine(".", "i18n", "json"));
             // Creates the folder up front so GetFiles in LoadTranslationTablesAsync does not fail
             // on a missing directory.
             EnsureTranslationsFolder();

@@ -63,12 +63,14 @@ namespace Libraries.Tests
         }
 
         [Fact]
-        public void Current_IsSharedWhileNewIsFresh()
+        public void Current_IsSharedWhileNewIsFresh_AndBothDefaultToSettingsIni()
         {
             IniFile.Current = null;
             var current = IniFile.Current;
 
             Assert.Same(current, IniFile.Current);
+            Assert.Equal("settings.ini", current.FilePath);
+            Assert.Equal("settings.ini", Ini.New.ToFile().FilePath);
             Assert.NotSame(IniFile.New, IniFile.New);
         }
     }

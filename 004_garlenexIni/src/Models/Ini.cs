@@ -320,7 +320,7 @@ namespace garlenex.Ini.Models
         /// Each section is cloned into the file, so later edits to this document do not reach the
         /// returned file's section objects, and the reverse.
         /// </summary>
-        public IIniFile ToFile(string filePath = @".\settings.ini")
+        public IIniFile ToFile(string filePath = IniFile.DefaultConfigFileName)
         {
             var file = new IniFile(filePath);
 

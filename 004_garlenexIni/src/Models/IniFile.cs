@@ -16,7 +16,7 @@ namespace garlenex.Ini.Models
         /// <summary>
         /// This is a relative path, so it resolves against the process's current working directory.
         /// </summary>
-        public const string DefaultConfigFileName = ".\\settings.ini";
+        public const string DefaultConfigFileName = "settings.ini";
         
         private static IniFile _current;
         /// <summary>
