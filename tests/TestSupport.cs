@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using garlenex.Encryption;
+using garlenex.I18n.Json;
 
 namespace Libraries.Tests
 {
@@ -28,5 +29,20 @@ namespace Libraries.Tests
         public TagEncryptor(string tag) => _tag = tag;
 
         public string Encode(string value) => $"{_tag}({value})";
+    }
+
+    /// <summary>
+    /// The JSON loaders pointed at a copy of the tests' i18n/json data in a folder of the test's own.
+    /// </summary>
+    public static class I18nData
+    {
+        public static (JsonLanguagesLoader Languages, JsonTranslationTableLoader Tables) CopyInto(TempFolder folder)
+        {
+            foreach (var file in Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "i18n", "json")))
+                System.IO.File.Copy(file, folder.File(System.IO.Path.GetFileName(file)));
+
+            var directory = new DirectoryInfo(folder.Path);
+            return (new JsonLanguagesLoader { Directory = directory }, new JsonTranslationTableLoader { Directory = directory });
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace garlenex.I18n.Models
         public ILanguage Language { get; internal set; }
 
         /// <inheritdoc />
-        public IReadOnlyDictionary<string, ITranslation> Translations { get; }
+        public IReadOnlyDictionary<string, ITranslation> Translations { get; private set; }
         
         protected IDictionary<string, ITranslation> _translations { get; set; }
 
@@ -106,6 +106,7 @@ namespace garlenex.I18n.Models
             }
 
             clone._translations = translations;
+            clone.Translations = new ReadOnlyDictionary<string, ITranslation>(translations);
 
             return clone;
         }
