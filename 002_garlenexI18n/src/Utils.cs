@@ -34,7 +34,7 @@ namespace garlenex.I18n
                     continue;
                 }
                 var ti = assembly.GetTypes()
-                                 .SingleOrDefault(x => x.IsClass && tType.IsAssignableFrom(x));
+                                 .FirstOrDefault(x => x.IsClass && !x.IsAbstract && tType.IsAssignableFrom(x));
                 if (ti != null)
                 {
                     var result = (T)Activator.CreateInstance(ti, ctorArgs);

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using garlenex.I18n;
 using garlenex.I18n.Models;
 using Xunit;
 
@@ -19,6 +20,16 @@ namespace Libraries.Tests
 
             Assert.Equal("Hallo", translator.Translate("greeting").Value);
             Assert.Equal("Öffnen", translator.Translate("menu.file.open").Value);
+        }
+
+        public interface IFoundLoader { }
+        public abstract class FoundLoaderBase : IFoundLoader { }
+        public sealed class FoundLoader : FoundLoaderBase { }
+
+        [Fact]
+        public void Discovery_CreatesTheConcreteClass_BesideAnAbstractBase()
+        {
+            Assert.IsType<FoundLoader>(Utils.TryFindAndGetImplementingInstance<IFoundLoader>(new[] { "Libraries.Tests" }));
         }
     }
 }

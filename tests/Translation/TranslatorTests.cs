@@ -37,6 +37,7 @@ namespace Libraries.Tests
             Assert.Equal(new[] { "IsLoadingLanguages", "IsLoading", "IsLoadingLanguages", "IsLoading", "Languages", "LanguagesLoaded" }, events.Take(6));
             Assert.False(((Translator)translator).IsLoading);
             Assert.Equal("en-US", translator.Language.Iso);
+            Assert.Contains(new Language("", "de-DE"), translator.Languages.ToHashSet());
             var greeting = translator.Translate("greeting");
             Assert.Equal("Hello", greeting.Value);
             Assert.Equal("Open", translator.Translate("menu.file.open").Value);
@@ -145,7 +146,7 @@ namespace Libraries.Tests
 
             var italian = new Language("Italiano", "it-IT");
             await translator.CreateLanguageAsync(italian);
-            var translation = new Translation(translator.Language, "menu.file.close", "Close");
+            var translation = new Translation(translator.Languages[0], "menu.file.close", "Close");
             await translator.CreateTranslationAsync(translation);
 
             Assert.Same(italian, created);

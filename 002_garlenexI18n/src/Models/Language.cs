@@ -44,7 +44,7 @@ namespace garlenex.I18n.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Iso?.GetHashCode() ?? 0;
         }
 
         /// <inheritdoc />

@@ -121,9 +121,9 @@ namespace garlenex.I18n.Models
             await TranslationTableLoader.CreateTranslationAsync(translation);
 
             var hasTranslationTable = _translationTable != null;
-            var tableHasSameLanguage = hasTranslationTable && _translationTable.Language == translation.Language;
-            // The in-memory table gets the translation only when it is the current table's
-            // language object, compared by reference.
+            var tableHasSameLanguage = hasTranslationTable && _translationTable.Language.Iso == translation.Language.Iso;
+            // The in-memory table gets the translation only when it is in the current table's
+            // language, matched by ISO code.
             if (hasTranslationTable && tableHasSameLanguage)
                 _translationTable.AddTranslation(translation.Key, translation.Value);
 

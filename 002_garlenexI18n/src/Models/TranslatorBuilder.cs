@@ -153,11 +153,13 @@ namespace garlenex.I18n.Models
             // Searched in this order; the first assembly with an implementing class wins.
             var toCheckAssemblies = new List<string>
             {
-                Assembly.GetEntryAssembly().GetName().Name, // try to match from entry assembly :)
+                Assembly.GetEntryAssembly()?.GetName().Name, // try to match from entry assembly :)
                 appPrefix + ".Json",                        // check for existing json assembly
                 appPrefix + ".Ini",                         // and ini :D
                 appPrefix + ".Web",
             };
+            // A host without an entry assembly leaves that name out.
+            toCheckAssemblies.RemoveAll(x => x == null);
 
             T loader = Utils.TryFindAndGetImplementingInstance<T>(toCheckAssemblies);
             if (loader == null)
