@@ -111,9 +111,9 @@ namespace garlenex.I18n.Json
                     ProcessFileContentsRecursively(table, child);
                 else
                 {
-                    // Strips bracket quoting from JSON paths, e.g. "menu['file.open']" becomes
+                    // Turns bracket quoting in JSON paths into dots, e.g. "menu['file.open']" becomes
                     // "menu.file.open".
-                    var key = token.Path.Replace("['", "").Replace("']", "");
+                    var key = token.Path.Replace("['", ".").Replace("']", "").TrimStart('.');
                     // Relies on the parent being a JProperty, so array items would not fit this
                     // cast.
                     var value = token.Value<JProperty>()!.Value.ToString();

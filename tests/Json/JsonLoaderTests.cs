@@ -34,7 +34,7 @@ namespace Libraries.Tests
 
             var table = (await loader.LoadTranslationTablesAsync("en-US")).Single();
             Assert.Equal(("en-US", "English"), (table.Language.Iso, table.Language.Name));
-            Assert.Equal(new[] { "greeting", "menu.file.open" }, table.Keys);
+            Assert.Equal(new[] { "greeting", "menu.file.open", "menu.edit.copy" }, table.Keys);
             Assert.Equal("Open", table["menu.file.open"].Value);
 
             await loader.CreateTranslationAsync(new Translation(new Language("English", "en-US"), "menu.file.close", "Close"));
