@@ -19,6 +19,7 @@ namespace Libraries.Tests
             Assert.Equal("http://x/?a=b", ini.GetString("Main", "Url"));
             Assert.Equal(3, ini.GetInt("Other", "Count"));
             Assert.Throws<DuplicateSectionException>(() => Ini.FromString("[A]\n[A]\n[B]", "\n"));
+            Assert.Throws<DuplicateSectionException>(() => Ini.FromString("[A]\nx=1\n[A]\ny=2\n", "\n"));
         }
 
         [Fact]
@@ -149,6 +150,10 @@ namespace Libraries.Tests
             Assert.Throws<SectionNotFoundException>(() => ini.RemoveSection("A"));
             Assert.True(ini.TryRemoveSection("C"));
             Assert.False(ini.TryRemoveSection("C"));
+            Assert.Equal(new[] { "B" }, ini.SectionNames);
+
+            var clone = (Ini)ini.Clone();
+            clone.AddSection("D").RemoveSection("B");
             Assert.Equal(new[] { "B" }, ini.SectionNames);
         }
 

@@ -94,9 +94,9 @@ namespace garlenex.Ini.Models
             {
                 var iniLine = lines[i];
 
-                // Lines shorter than three characters are dropped: "a=1" is kept, while "a=" and
-                // blank lines are not. The shortest header, "[a]", is exactly three.
-                if (iniLine.Length < 3)
+                // Lines shorter than two characters are dropped: "a=", the shortest entry, is
+                // kept, while blank lines are not.
+                if (iniLine.Length < 2)
                 {
                     continue;
                 }
@@ -134,10 +134,10 @@ namespace garlenex.Ini.Models
                 }
             }
 
-            // Adds the last section when the text ends on its header or on a skipped line. TryAdd
-            // is used because the last-line branch above may already have added it.
-            if (section != null)
-                ini.TryAddSection(section);
+            // Adds the last section when the text ends on its header or on a skipped line, unless
+            // the last-line branch above already added it; a repeated name throws as above.
+            if (section != null && !ini.Sections.Contains(section))
+                ini.AddSection(section);
 
             return ini;
         }
@@ -352,7 +352,7 @@ namespace garlenex.Ini.Models
                 if (iniLine.Length > 0 && (iniLine[0] == '#' || iniLine[0] == ';'))
                     continue;
 
-                if (iniLine.Length < 3)
+                if (iniLine.Length < 2)
                 {
                     continue;
                 }
@@ -1152,13 +1152,16 @@ namespace garlenex.Ini.Models
         }
 
         /// <summary>
-        /// MemberwiseClone copies only the field references. The clone shares the same section
-        /// dictionary and encryptor, so adding, removing or editing a section through either object
-        /// shows in both. ToFile makes copies of the sections instead.
+        /// The clone gets its own dictionary of cloned sections, as ToFile makes, so adding,
+        /// removing or editing a section through either object does not reach the other. The
+        /// encryptor is shared.
         /// </summary>
         public object Clone()
         {
             var clone = (Ini)MemberwiseClone();
+            clone._sections = new Dictionary<string, ISection>();
+            foreach (var section in _sections)
+                clone._sections.Add(section.Key, (ISection)section.Value.Clone());
 
             return clone;
         }
