@@ -111,8 +111,8 @@ namespace garlenex.I18n.Json
                     ProcessFileContentsRecursively(table, child);
                 else
                 {
-                    // Turns bracket quoting in JSON paths into dots, e.g. "menu['file.open']" becomes
-                    // "menu.file.open".
+                    // Turns bracket quoting in JSON paths into dots, e.g. "menu['file.open']"
+                    // becomes "menu.file.open".
                     var key = token.Path.Replace("['", ".").Replace("']", "").TrimStart('.');
                     // Relies on the parent being a JProperty, so array items would not fit this
                     // cast.
