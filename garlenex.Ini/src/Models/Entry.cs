@@ -66,9 +66,9 @@ namespace garlenex.Ini.Models {
         /// instance and raises no notifications.
         /// </summary>
         public object Clone() {
-            var x = (Entry) MemberwiseClone();
-            x.Encryptor = Encryptor;
-            return x;
+            var clone = (Entry) MemberwiseClone();
+            clone.Encryptor = Encryptor;
+            return clone;
         }
 
         /// <summary>

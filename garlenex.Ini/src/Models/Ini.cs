@@ -394,8 +394,8 @@ namespace garlenex.Ini.Models
                     {
                         // Typed sections refresh their properties from the entries they hold at
                         // the moment the header is met. Entries read after this header in the same
-                        // load are not copied into the properties. Properties fall back to the
-                        // defaults shown, such as port 3306, 21 or 587.
+                        // load are not copied into the properties. Properties fall back to each
+                        // section's defaults, such as its DefaultPort.
                         switch (section)
                         {
                             case LoginSection loginSection:
@@ -404,28 +404,28 @@ namespace garlenex.Ini.Models
 
                                 break;
                             case DatabaseSection databaseSection:
-                                databaseSection.Host = databaseSection.GetString(databaseSection.HostKey, "127.0.0.1");
-                                databaseSection.Port = databaseSection.GetInt(databaseSection.PortKey, 3306);
+                                databaseSection.Host = databaseSection.GetString(databaseSection.HostKey, DatabaseSection.DefaultHost);
+                                databaseSection.Port = databaseSection.GetInt(databaseSection.PortKey, DatabaseSection.DefaultPort);
                                 databaseSection.Database = databaseSection.GetString(databaseSection.DatabaseKey, "");
-                                databaseSection.User = databaseSection.GetString(databaseSection.UserKey, "root");
+                                databaseSection.User = databaseSection.GetString(databaseSection.UserKey, DatabaseSection.DefaultUser);
                                 databaseSection.Password = databaseSection.GetString(databaseSection.PasswordKey, "");
 
                                 break;
                             case FtpSection ftpSection:
-                                ftpSection.Host = ftpSection.GetString(ftpSection.HostKey, "127.0.0.1");
-                                ftpSection.Port = ftpSection.GetInt(ftpSection.PortKey, 21);
+                                ftpSection.Host = ftpSection.GetString(ftpSection.HostKey, FtpSection.DefaultHost);
+                                ftpSection.Port = ftpSection.GetInt(ftpSection.PortKey, FtpSection.DefaultPort);
                                 ftpSection.Path = ftpSection.GetString(ftpSection.PathKey, "");
                                 ftpSection.User = ftpSection.GetString(ftpSection.UserKey, "");
                                 ftpSection.Password = ftpSection.GetString(ftpSection.PasswordKey, "");
 
                                 break;
                             case MailSection emailSection:
-                                emailSection.Host = emailSection.GetString(emailSection.HostKey, "127.0.0.1");
-                                emailSection.Port = emailSection.GetInt(emailSection.PortKey, 587);
+                                emailSection.Host = emailSection.GetString(emailSection.HostKey, MailSection.DefaultHost);
+                                emailSection.Port = emailSection.GetInt(emailSection.PortKey, MailSection.DefaultPort);
                                 emailSection.User = emailSection.GetString(emailSection.UserKey, "");
                                 emailSection.Password = emailSection.GetString(emailSection.PasswordKey, "");
                                 emailSection.Sender = emailSection.GetString(emailSection.SenderKey, "");
-                                emailSection.UseSsl = emailSection.GetBoolean(emailSection.UseSslKey, true);
+                                emailSection.UseSsl = emailSection.GetBoolean(emailSection.UseSslKey, MailSection.DefaultUseSsl);
 
                                 break;
                         }
@@ -1044,15 +1044,15 @@ namespace garlenex.Ini.Models
                 return this;
             }
 
-            var document = (DatabaseSection)section;
+            var databaseSection = (DatabaseSection)section;
 
 
-            document.HostKey = hostKey;
-            document.PortKey = portKey;
-            document.DatabaseKey = databaseKey;
-            document.UserKey = userKey;
-            document.PasswordKey = passwordKey;
-            document[passwordKey].Encryptor = passwordEncryptor;
+            databaseSection.HostKey = hostKey;
+            databaseSection.PortKey = portKey;
+            databaseSection.DatabaseKey = databaseKey;
+            databaseSection.UserKey = userKey;
+            databaseSection.PasswordKey = passwordKey;
+            databaseSection[passwordKey].Encryptor = passwordEncryptor;
 
 
             return this;
