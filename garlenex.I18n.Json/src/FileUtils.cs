@@ -60,9 +60,7 @@ namespace garlenex.I18n.Json
 
             using var file = File.Open(filePath, FileMode.Open);
             using var streamReader = new StreamReader(file, encoding);
-            string text = await streamReader.ReadToEndAsync().ConfigureAwait(false);
-
-            return text;
+            return await streamReader.ReadToEndAsync().ConfigureAwait(false);
         }
     }
 }

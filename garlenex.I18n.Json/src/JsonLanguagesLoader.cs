@@ -39,14 +39,14 @@ namespace garlenex.I18n.Json
             // list.
             var languageCopy = (ILanguage)language.Clone();
             languages.Add(languageCopy);
-            await AppendLanguageAsync(languages).ConfigureAwait(false);
+            await WriteLanguagesAsync(languages).ConfigureAwait(false);
             await CreateLanguageTranslationFileAsync(languageCopy).ConfigureAwait(false);
         }
 
         /// <summary>
         /// Serializes the full list and overwrites languages.json.
         /// </summary>
-        private async Task AppendLanguageAsync(List<ILanguage> languages)
+        private async Task WriteLanguagesAsync(List<ILanguage> languages)
         {
             var json = JsonSerializer.Serialize(languages);
             var filePath = Path.Combine(Directory.FullName, "languages.json");

@@ -49,10 +49,10 @@ namespace garlenex.I18n.Json
                 throw new DuplicateTranslationException(translation.Key);
 
             translationTable.AddTranslation(translation.Key, translation.Value);
-            await AppendTranslationAsync(translationTable).ConfigureAwait(false);
+            await WriteTranslationTableAsync(translationTable).ConfigureAwait(false);
         }
 
-        private async Task AppendTranslationAsync(ITranslationTable translationTable)
+        private async Task WriteTranslationTableAsync(ITranslationTable translationTable)
         {
             var converter = new TranslationTableToJsonConverter();
             var json = converter.Convert(translationTable);
@@ -75,9 +75,7 @@ namespace garlenex.I18n.Json
                 var fileNameComponents = fileName.Split('_');
                 var languageNameFile = fileNameComponents.LastOrDefault()!;
                 var languageIsoFile = fileNameComponents.FirstOrDefault()!;
-                Language language = new(languageNameFile, languageIsoFile);
-
-                return language;
+                return new Language(languageNameFile, languageIsoFile);
             });
             // With no ISO codes passed, nothing is loaded.
             var tableFileLanguagesToLoad = tableFileLanguages.Where(x => isoCodes.Contains(x.Iso));
@@ -97,8 +95,7 @@ namespace garlenex.I18n.Json
 
         private void ProcessFileContentsToTranslations(string fileContents, ITranslationTable table)
         {
-            var o = JObject.Parse(fileContents);
-            ProcessFileContentsRecursively(table, o);
+            ProcessFileContentsRecursively(table, JObject.Parse(fileContents));
         }
 
         private void ProcessFileContentsRecursively(ITranslationTable table, JToken token)

@@ -37,9 +37,7 @@ namespace garlenex.I18n.Json
                     ((IDictionary<string, object>)currentLayer)[keys.Last()] = translation.Value;
             }
 
-            dynamic x = JsonSerializer.Serialize(jsonObject);
-
-            return x;
+            return JsonSerializer.Serialize(jsonObject);
         }
     }
 }
