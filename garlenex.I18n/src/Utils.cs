@@ -33,12 +33,11 @@ namespace garlenex.I18n
                     // need not be installed.
                     continue;
                 }
-                var ti = assembly.GetTypes()
+                var implementingType = assembly.GetTypes()
                                  .FirstOrDefault(x => x.IsClass && !x.IsAbstract && tType.IsAssignableFrom(x));
-                if (ti != null)
+                if (implementingType != null)
                 {
-                    var result = (T)Activator.CreateInstance(ti, ctorArgs);
-                    return result;
+                    return (T)Activator.CreateInstance(implementingType, ctorArgs);
                 }
             }
 

@@ -284,8 +284,7 @@ namespace garlenex.I18n.Models
             }
 
 
-            var eventArgs = new LanguageChangedEventArgs(oldLanguage, newLanguage);
-            OnLanguageChanged(eventArgs);
+            OnLanguageChanged(new LanguageChangedEventArgs(oldLanguage, newLanguage));
         }
 
         protected void UpdateTranslations(ITranslationTable oldTable, ITranslationTable newTable)

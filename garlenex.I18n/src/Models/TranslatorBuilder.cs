@@ -60,8 +60,7 @@ namespace garlenex.I18n.Models
             where TLanguagesLoader : ILanguagesLoader
         {
             // Needs a public parameterless constructor, or Activator throws.
-            ILanguagesLoader loader = (ILanguagesLoader)Activator.CreateInstance<TLanguagesLoader>();
-            return WithLanguagesLoader(loader);
+            return WithLanguagesLoader(Activator.CreateInstance<TLanguagesLoader>());
         }
 
         /// <inheritdoc/>
@@ -91,8 +90,7 @@ namespace garlenex.I18n.Models
         public ITranslatorBuilder WithTranslationTableLoader<TTranslationTableLoader>()
             where TTranslationTableLoader : ITranslationTableLoader
         {
-            ITranslationTableLoader loader = (ITranslationTableLoader)Activator.CreateInstance<TTranslationTableLoader>();
-            return WithTranslationTableLoader(loader);
+            return WithTranslationTableLoader(Activator.CreateInstance<TTranslationTableLoader>());
         }
 
         /// <inheritdoc/>
@@ -164,10 +162,9 @@ namespace garlenex.I18n.Models
             T loader = Utils.TryFindAndGetImplementingInstance<T>(toCheckAssemblies);
             if (loader == null)
             {
-                Type tType = typeof(T);
                 // A missing loader is only written to debug output; Build still returns a
                 // translator with a null loader.
-                Debug.WriteLine("Couldn't find and assign loader of type `" + tType.Name + "`");
+                Debug.WriteLine("Couldn't find and assign loader of type `" + typeof(T).Name + "`");
                 return null;
             }
 
