@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Libraries.Tests
 {
+    [Collection("Reads the output folder's i18n/json")]
     public class JsonLoaderTests
     {
         [Fact]

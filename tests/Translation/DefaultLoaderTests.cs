@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Libraries.Tests
 {
+    [Collection("Reads the output folder's i18n/json")]
     public class DefaultLoaderTests
     {
         /// <summary>

@@ -14,6 +14,7 @@ using Xunit;
 
 namespace Libraries.Tests
 {
+    [Collection("Reads the output folder's i18n/json")]
     public class TranslatorTests
     {
         private static ITranslator Build(TempFolder folder, Func<ITranslatorBuilder, ITranslatorBuilder> configure)
